@@ -1,0 +1,53 @@
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+using UnityEngine.Advertisements;
+
+public class AdsManager : MonoBehaviour
+{
+
+    public static AdsManager Instance;
+    public GameObject ball;
+    public bool isEndPressed;
+
+
+    /// <summary>
+    /// Kept alive across scene loads.
+    /// </summary>
+    private void Awake()
+    {
+
+        if (Instance != null)
+        {
+            Destroy(Instance);
+        }
+        else
+        {
+            Instance = this;
+        }
+
+        DontDestroyOnLoad(this);
+    }
+
+
+  
+
+    public void Reload()
+    {
+        isEndPressed = true;
+        Restart();
+    }
+    /// <summary>
+    /// Zeroes the ball's motion and makes it kinematic so physics stops moving it. Also stops the
+    /// first particle system found under it.
+    /// </summary>
+    private void Restart()
+    {
+        ball.GetComponent<Rigidbody>().velocity = Vector3.zero;
+        ball.GetComponent<Rigidbody>().angularVelocity = Vector3.zero;
+        ball.GetComponent<Rigidbody>().isKinematic = true;
+        ball.gameObject.GetComponentInChildren<ParticleSystem>().Stop();
+       
+    }
+    }
