@@ -37,6 +37,7 @@ public class AdsManager : MonoBehaviour
     {
         isEndPressed = true;
         Restart();
+        GlobalVars.EventsClass.RestartGame?.Invoke();
     }
     /// <summary>
     /// Zeroes the ball's motion and makes it kinematic so physics stops moving it. Also stops the

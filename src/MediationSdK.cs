@@ -166,6 +166,7 @@ public class MediationSdK : MonoBehaviour
     {
 
         ShowConsent();
+        crossPromo = FindObjectOfType<CrossPromo>();
 
         Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
         bundleIdentifier = Application.identifier;
