@@ -73,7 +73,7 @@ namespace UnityEngine
 
         public static Object FindObjectOfType(Type type)
         {
-            return GameObject.all.SelectMany(g => g.components).FirstOrDefault(type.IsInstanceOfType);
+            return GameObject.allComponents.FirstOrDefault(type.IsInstanceOfType);
         }
 
         public static T FindObjectOfType<T>() where T : Object
@@ -86,6 +86,7 @@ namespace UnityEngine
     {
         internal static readonly List<GameObject> all = new List<GameObject>();
         internal readonly List<Component> components = new List<Component>();
+        internal static IEnumerable<Component> allComponents => all.SelectMany(g => g.components);
 
         public GameObject(string name)
         {
@@ -191,7 +192,7 @@ namespace UnityEngine
         {
             Time.time += Time.deltaTime * Time.timeScale;
             var running = coroutines.ToArray();
-            MonoBehaviour[] behaviours = GameObject.all.SelectMany(g => g.components).OfType<MonoBehaviour>().ToArray();
+            MonoBehaviour[] behaviours = GameObject.allComponents.OfType<MonoBehaviour>().ToArray();
             foreach (MonoBehaviour b in behaviours.Where(b => !b.awake && b))
             {
                 b.awake = true;
@@ -203,7 +204,7 @@ namespace UnityEngine
                 b.started = true;
                 if (Call(b, "Start") is IEnumerator routine) b.StartCoroutine(routine);
             }
-            foreach (Rigidbody body in GameObject.all.SelectMany(g => g.components).OfType<Rigidbody>().Where(r => !r.isKinematic))
+            foreach (Rigidbody body in GameObject.allComponents.OfType<Rigidbody>().Where(r => !r.isKinematic))
             {
                 body.transform.position += body.velocity * (Time.deltaTime * Time.timeScale);
             }
