@@ -20,7 +20,7 @@ public class AdsManager : MonoBehaviour
 
         if (Instance != null)
         {
-            Destroy(Instance);
+            Destroy(this.gameObject);
         }
         else
         {

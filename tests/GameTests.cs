@@ -238,5 +238,11 @@ public class GameTests : IDisposable
         Assert.True(scene.AdsManager.isEndPressed);
         Frames(20);
         Assert.Equal((start.x, start.y, start.z), (scene.Cam.transform.position.x, scene.Cam.transform.position.y, scene.Cam.transform.position.z));
+
+        AdsManager second = new GameObject("AdsManager").AddComponent<AdsManager>();
+        Frames(1);
+        Assert.False(second);
+        Assert.Same(scene.AdsManager, AdsManager.Instance);
+        Assert.True(AdsManager.Instance);
     }
 }
