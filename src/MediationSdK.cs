@@ -577,7 +577,6 @@ public class MediationSdK : MonoBehaviour
 
         if (current != failOver)
         {
-            showAdNetwork(failOver);
             bool result = showAdNetwork(failOver);
             Debug.Log("fail over result " + result);
 

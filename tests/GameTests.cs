@@ -114,7 +114,7 @@ public class GameTests : IDisposable
         Init.Instance.SetAgree(true);
 
         scene.Mediation.ShowSequence(0);
-        Assert.Contains("AppLovin interstitial shown", Shown(() => scene.Mediation.ShowSequence(0)));
+        Assert.Equal(new[] { "AppLovin interstitial shown" }, Shown(() => scene.Mediation.ShowSequence(0)));
 
         Assert.Empty(Shown(() => scene.Mediation.ShowSequence(1)));
         Assert.Single(StandInLog.Lines, l => l.StartsWith("InterstitialAd"));
