@@ -121,6 +121,11 @@ public class Cam : MonoBehaviour
         GlobalVars.EventsClass.RestartGame += Reset;
     }
 
+    void OnDisable()
+    {
+        GlobalVars.EventsClass.RestartGame -= Reset;
+    }
+
 	
     /// <summary>
     /// Restores position but not rotation. Rotation eases back through FixedUpdate, which follows

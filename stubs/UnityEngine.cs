@@ -53,13 +53,14 @@ namespace UnityEngine
             if (obj is GameObject gameObject)
             {
                 GameObject.all.Remove(gameObject);
-                foreach (Component component in gameObject.components)
+                foreach (Component component in gameObject.components.ToArray())
                 {
-                    component.destroyed = true;
+                    Destroy(component);
                 }
             }
             else if (obj is Component component)
             {
+                if (component is MonoBehaviour { awake: true } behaviour) PlayerLoop.Call(behaviour, "OnDisable");
                 component.gameObject.components.Remove(component);
             }
         }
@@ -236,7 +237,7 @@ namespace UnityEngine
             Time.timeScale = 1;
         }
 
-        static object Call(MonoBehaviour b, string method)
+        internal static object Call(MonoBehaviour b, string method)
         {
             MethodInfo info = b.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
             return info?.Invoke(b, null);
