@@ -105,6 +105,7 @@ public class MediationServerAds : MonoBehaviour
         {
             Debug.Log("Sablo icon ERROR: " + www.error);
         }
+        www.Dispose();
     }
 
     /// <summary>

@@ -448,7 +448,7 @@ namespace UnityEngine
     /// A GET, or a POST of the form's fields, done when it is made: text is the reply body, error is
     /// set when the request fails.
     /// </summary>
-    public class WWW
+    public class WWW : IDisposable
     {
         static readonly HttpClient client = new HttpClient();
         public readonly string text = "";
@@ -472,6 +472,13 @@ namespace UnityEngine
             {
                 error = e.GetBaseException().Message;
             }
+        }
+
+        /// <summary>
+        /// The response is read whole in the constructor, so nothing is left to release.
+        /// </summary>
+        public void Dispose()
+        {
         }
     }
 
