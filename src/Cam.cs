@@ -40,24 +40,24 @@ public class Cam : MonoBehaviour
         // Effects are bound by exact child object names. Any other particle system under the
         // camera is logged as an error.
         ParticleSystem[] AllParticles = GetComponentsInChildren<ParticleSystem>();
-        foreach (ParticleSystem type in AllParticles)
+        foreach (ParticleSystem particle in AllParticles)
         {
-            if (string.Equals("CoinsSplashParticel", type.gameObject.name))
+            if (string.Equals("CoinsSplashParticel", particle.gameObject.name))
             {
-                CoinSplash = type;
+                CoinSplash = particle;
                 continue;
             }
-            if (string.Equals("CoinColectedParticel", type.gameObject.name))
+            if (string.Equals("CoinColectedParticel", particle.gameObject.name))
             {
-                CoinColected = type;
+                CoinColected = particle;
                 continue;
             }
-            if (string.Equals("DiamondnColectedParticel", type.gameObject.name))
+            if (string.Equals("DiamondnColectedParticel", particle.gameObject.name))
             {
-                DiamondColected = type;
+                DiamondColected = particle;
                 continue;
             }
-            Debug.LogError("didn't find: " + type.gameObject.name);
+            Debug.LogError("didn't find: " + particle.gameObject.name);
 
         }
 
