@@ -167,7 +167,7 @@ public class Cam : MonoBehaviour
         {
             // The highest band whose threshold is below the height wins. With MinHight 10,
             // DeltaHight 10 and height 35, thresholds 10, 20 and 30 pass, giving rot.x = MinxAngle
-            // + 3 * DeltaAngle.
+            // + 2 * DeltaAngle.
             for (int i = 0; i < steps; i++)
             {
                 float Threshold = MinHight + DeltaHight * i;
