@@ -312,9 +312,9 @@ public class MediationSdK : MonoBehaviour
 
             foreach (AdSequence adSequence in adSequences)
             {
-                foreach (AdNetwork test in adSequence.adSequence)
+                foreach (AdNetwork adNetwork in adSequence.adSequence)
                 {
-                    initAdNetwork(test);
+                    initAdNetwork(adNetwork);
                 }
 
                 initAdNetwork(adSequence.failOver);
