@@ -168,7 +168,7 @@ public class MediationSdK : MonoBehaviour
         ShowConsent();
         crossPromo = FindObjectOfType<CrossPromo>();
 
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         bundleIdentifier = Application.identifier;
         ProductName = Application.productName;
         BundleID = Application.identifier;
@@ -430,9 +430,8 @@ public class MediationSdK : MonoBehaviour
 
     private bool showAvalonInterstitial()
     {
-        bool returnValue = true;
         crossPromo.showSabloAds();
-        return returnValue;
+        return true;
     }
 
     private void initializeAdmobInterstitial()
@@ -469,8 +468,7 @@ public class MediationSdK : MonoBehaviour
     /// </summary>
     private bool ShowAdmobInterstitial()
     {
-        bool returnValue = true;
-        returnValue = adMob.ShowInterstitial();
+        bool returnValue = adMob.ShowInterstitial();
         adMob.RequestInterstitial(admobInterstitialID);
         return returnValue;
     }
@@ -556,16 +554,13 @@ public class MediationSdK : MonoBehaviour
 
     public bool isUnityRewardedAvailable()
     {
-        bool returnValue = true;
-        return returnValue;
+        return true;
     }
 
     public bool ShowUnityRewardedAd()
     {
-        bool returnValue = true;
-
         Debug.Log("Please use admob mediation");
-        return returnValue;
+        return true;
     }
 
     /// <summary>
