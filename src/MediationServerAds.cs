@@ -17,7 +17,7 @@ public class MediationServerAds : MonoBehaviour
 {
     public bool adsEnabling;
     private int id;
-    private string promoText;
+    private string bundleId;
     private string adsValue;
 
     public static double pickGame = 0;
@@ -90,8 +90,7 @@ public class MediationServerAds : MonoBehaviour
         if (www.error == null)
         {
 
-            XmlDocument xmlDoc;
-            xmlDoc = new XmlDocument();
+            XmlDocument xmlDoc = new XmlDocument();
             // With no resolver, the parser does not fetch external resources named in the
             // document.
             xmlDoc.XmlResolver = null;
@@ -143,12 +142,12 @@ public class MediationServerAds : MonoBehaviour
 
 
                 // get bundle id and check with cross href 
-                promoText = node.SelectSingleNode("bundleId").InnerText;
+                bundleId = node.SelectSingleNode("bundleId").InnerText;
 
 				
                 // Substring test: any bundleId text that includes this app's identifier anywhere
                 // counts as a match.
-                if (promoText.Contains(Application.identifier.ToString()))
+                if (bundleId.Contains(Application.identifier))
                 {
                     Debug.Log("Bundle Identifier matched");
 
