@@ -55,7 +55,7 @@ public class AdMobNativeAdvance : MonoBehaviour
             List<string> availableAssetNames = this.customNativeTemplateAd.GetAvailableAssetNames();
             foreach (string item in availableAssetNames)
             {
-                Debug.Log("available assets name : " + item + "");
+                Debug.Log("available assets name : " + item);
             }
 
             // The template id comes back as a string, so the int constants are compared through
@@ -100,7 +100,6 @@ public class AdMobNativeAdvance : MonoBehaviour
 
     private void HandleNativeAdFailedToLoad(object sender, AdFailedToLoadEventArgs args)
     {
-        Vector3 vect = new Vector3(0f, 0f, -0.25f);
         print("Ad Loader fail event received with message: " + args.Message);
     }
 
