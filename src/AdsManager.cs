@@ -48,7 +48,7 @@ public class AdsManager : MonoBehaviour
         ball.GetComponent<Rigidbody>().velocity = Vector3.zero;
         ball.GetComponent<Rigidbody>().angularVelocity = Vector3.zero;
         ball.GetComponent<Rigidbody>().isKinematic = true;
-        ball.gameObject.GetComponentInChildren<ParticleSystem>().Stop();
+        ball.GetComponentInChildren<ParticleSystem>().Stop();
        
     }
     }
